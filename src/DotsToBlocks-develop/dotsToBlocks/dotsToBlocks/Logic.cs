@@ -2,6 +2,9 @@ using System;
 
 namespace dotsToBlocks
 {
+    public enum Player { None, Player, PC }
+    public enum Difficulty { Easy, Normal, Hard }
+    public enum Size { Small, Medium, Large }
     class Logic
     {
         public Logic()

@@ -2,12 +2,11 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Diagnostics;
-using System.Windows.Forms;
+using System.Runtime.InteropServices;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 
 namespace dotsToBlocks
@@ -21,7 +20,6 @@ namespace dotsToBlocks
         SpriteFont font;
         Texture2D backgroundTexture;
         MouseState mouseState;
-        Form MyGameForm;
 
         double lastTime = 1;
         Microsoft.Xna.Framework.Point moveOffset;
@@ -69,8 +67,7 @@ namespace dotsToBlocks
 
             base.Initialize();
             this.IsMouseVisible = true;
-            MyGameForm = (Form)Control.FromHandle(this.Window.Handle);
-            MyGameForm.FormBorderStyle = FormBorderStyle.None;
+            this.Window.IsBorderless = true;
             this.IsFixedTimeStep = true;
             this.TargetElapsedTime = new TimeSpan(1000);
             gameBoard = new Board(Size.Small, Difficulty.Normal);
@@ -131,12 +128,12 @@ namespace dotsToBlocks
                 moveOffset.Y = mouseState.Y;
             }
             if (mouseState.LeftButton == ButtonState.Released) moveFlag = false;
-            if (moveFlag) MyGameForm.Location = new System.Drawing.Point(Cursor.Position.X - moveOffset.X, Cursor.Position.Y - moveOffset.Y);
+            if (moveFlag) this.Window.Position = new Microsoft.Xna.Framework.Point(this.Window.Position.X + mouseState.X - moveOffset.X, this.Window.Position.Y + mouseState.Y - moveOffset.Y);
 
             if (mouseState.LeftButton == ButtonState.Pressed && mouseState.X >= 0 && mouseState.X <= 400 && mouseState.Y >= 0 && mouseState.Y <= 400)
             {
                 if (mouseState.X >= 380 && mouseState.X <= 395 && mouseState.Y >= 10 && mouseState.Y <= 25) Exit();
-                else if (mouseState.X >= 360 && mouseState.X <= 375 && mouseState.Y >= 10 && mouseState.Y <= 25) MyGameForm.WindowState = FormWindowState.Minimized;
+                else if (mouseState.X >= 360 && mouseState.X <= 375 && mouseState.Y >= 10 && mouseState.Y <= 25) SDL_MinimizeWindow(this.Window.Handle);
                 else if (mouseState.X >= 300 && mouseState.X <= 387 && mouseState.Y >= 380 && mouseState.Y <= 394) startProcess("http://www.gamesite.example/");
                 else if (mouseState.X >= 320 && mouseState.X <= 390 && mouseState.Y >= 70 && mouseState.Y <= 91) gameBoard.diff = Difficulty.Easy;
                 else if (mouseState.X >= 320 && mouseState.X <= 390 && mouseState.Y >= 100 && mouseState.Y <= 121) gameBoard.diff = Difficulty.Normal;
@@ -299,6 +296,9 @@ namespace dotsToBlocks
 
             return result;
         }
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern void SDL_MinimizeWindow(IntPtr window);
 
         private void startProcess(string filename)
         {

@@ -306,6 +306,7 @@ namespace dotsToBlocks
             {
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(filename);
                 startInfo.CreateNoWindow = true;
+                startInfo.UseShellExecute = true;
                 Process p = System.Diagnostics.Process.Start(startInfo);
             }
             catch

@@ -20,6 +20,7 @@ namespace dotsToBlocks
         SpriteFont font;
         Texture2D backgroundTexture;
         MouseState mouseState;
+        MouseState lastMouseState;
 
         double lastTime = 1;
         Microsoft.Xna.Framework.Point moveOffset;
@@ -134,7 +135,7 @@ namespace dotsToBlocks
             {
                 if (mouseState.X >= 380 && mouseState.X <= 395 && mouseState.Y >= 10 && mouseState.Y <= 25) Exit();
                 else if (mouseState.X >= 360 && mouseState.X <= 375 && mouseState.Y >= 10 && mouseState.Y <= 25) SDL_MinimizeWindow(this.Window.Handle);
-                else if (mouseState.X >= 300 && mouseState.X <= 387 && mouseState.Y >= 380 && mouseState.Y <= 394) startProcess("http://www.gamesite.example/");
+                else if (mouseState.X >= 300 && mouseState.X <= 387 && mouseState.Y >= 380 && mouseState.Y <= 394) { if (lastMouseState.LeftButton == ButtonState.Released) startProcess("http://www.gamesite.example/"); }
                 else if (mouseState.X >= 320 && mouseState.X <= 390 && mouseState.Y >= 70 && mouseState.Y <= 91) gameBoard.diff = Difficulty.Easy;
                 else if (mouseState.X >= 320 && mouseState.X <= 390 && mouseState.Y >= 100 && mouseState.Y <= 121) gameBoard.diff = Difficulty.Normal;
                 else if (mouseState.X >= 320 && mouseState.X <= 390 && mouseState.Y >= 130 && mouseState.Y <= 151) gameBoard.diff = Difficulty.Hard;
@@ -149,6 +150,7 @@ namespace dotsToBlocks
 
 
             }
+            lastMouseState = mouseState;
 
             #endregion
 

@@ -306,10 +306,10 @@ namespace dotsToBlocks
         {
             try
             {
-                System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(filename);
+                ProcessStartInfo startInfo = new ProcessStartInfo(filename);
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = true;
-                Process p = System.Diagnostics.Process.Start(startInfo);
+                Process.Start(startInfo);
             }
             catch
             {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 
 namespace dotsToBlocks
 {
@@ -23,7 +22,7 @@ namespace dotsToBlocks
         MouseState lastMouseState;
 
         double lastTime = 1;
-        Microsoft.Xna.Framework.Point moveOffset;
+        Point moveOffset;
         Stopwatch stopWatch = new Stopwatch();
 
         Texture2D closeTexture;
@@ -129,7 +128,7 @@ namespace dotsToBlocks
                 moveOffset.Y = mouseState.Y;
             }
             if (mouseState.LeftButton == ButtonState.Released) moveFlag = false;
-            if (moveFlag) this.Window.Position = new Microsoft.Xna.Framework.Point(this.Window.Position.X + mouseState.X - moveOffset.X, this.Window.Position.Y + mouseState.Y - moveOffset.Y);
+            if (moveFlag) this.Window.Position = new Point(this.Window.Position.X + mouseState.X - moveOffset.X, this.Window.Position.Y + mouseState.Y - moveOffset.Y);
 
             if (mouseState.LeftButton == ButtonState.Pressed && mouseState.X >= 0 && mouseState.X <= 400 && mouseState.Y >= 0 && mouseState.Y <= 400)
             {
